@@ -625,7 +625,12 @@ namespace Ixmetro.JalbeLia.EagleEyesPaint
                 // associated program.
                 System.Diagnostics.Process.Start("EaglePaintManual.pdf"); 
             }
-            catch { }
+            catch
+            {
+                // Mono cannot open a document itself; xdg-open hands it to the desktop's PDF program.
+                try { System.Diagnostics.Process.Start("xdg-open", "EaglePaintManual.pdf"); }
+                catch { }
+            }
         }
 
 
