@@ -30,21 +30,7 @@ namespace Eagle.Tests
             if (!form.IsDisposed) form.Dispose();
         }
 
-        Bitmap Picture()
-        {
-            var bitmap = new Bitmap(panel.Width, panel.Height);
-            panel.DrawToBitmap(bitmap, new Rectangle(0, 0, panel.Width, panel.Height));
-            return bitmap;
-        }
-
-        static int Count(Bitmap bitmap, Func<Color, bool> match)
-        {
-            int n = 0;
-            for (int x = 0; x < bitmap.Width; x += 2)
-                for (int y = 0; y < bitmap.Height; y += 2)
-                    if (match(bitmap.GetPixel(x, y))) n++;
-            return n;
-        }
+        Bitmap Picture() { return Ui.Picture(panel); }
 
         static bool Dark(Color c) { return c.A == 255 && c.R < 80 && c.G < 80 && c.B < 80; }
         static bool Light(Color c) { return c.R > 180 && c.G > 180 && c.B > 180; }
@@ -62,7 +48,7 @@ namespace Eagle.Tests
             Assert.Equal(new[] { "File", "Edit", "Drawing Mode", "Background Color", "Help" },
                 form.Menu.MenuItems.Cast<MenuItem>().Select(m => m.Text).ToArray());
             Assert.Equal("Hit Spacebar To Start Drawing", form.Controls.OfType<StatusBar>().Single().Text);
-            Assert.True(Count(Picture(), Dark) > 50);
+            Assert.True(Ui.Count(Picture(), Dark) > 50);
             var icon = new Icon(typeof(MainForm).Assembly.GetManifestResourceStream("Ixmetro.JalbeLia.EagleEyesPaint.App.ico"));
             Assert.Equal(icon.ToBitmap().GetPixel(8, 8), form.Icon.ToBitmap().GetPixel(8, 8));
         }
@@ -78,7 +64,7 @@ namespace Eagle.Tests
             Assert.Equal("Please Hit Spacebar To Stop Drawing", status.Text);
             Draw(100, 100, 5);
             Assert.Equal(5, Stroke(0).Count);
-            Assert.True(Count(Picture(), c => !Light(c)) > 50);
+            Assert.True(Ui.Count(Picture(), c => !Light(c)) > 50);
 
             Ui.Key(form, ' ');
             Assert.Equal("Please Hit Spacebar To Start Drawing", status.Text);
@@ -131,8 +117,8 @@ namespace Eagle.Tests
             Assert.True(Ui.Menu(form, "Background Color", "Black").Checked);
             Assert.False(Ui.Menu(form, "Background Color", "White").Checked);
             Bitmap picture = Picture();
-            Assert.True(Count(picture, Light) > 50);
-            Assert.True(Count(picture, Dark) > Count(picture, Light));
+            Assert.True(Ui.Count(picture, Light) > 50);
+            Assert.True(Ui.Count(picture, Dark) > Ui.Count(picture, Light));
 
             Ui.Menu(form, "Background Color", "White").PerformClick();
             Assert.Equal(Color.White.ToArgb(), panel.BackColor.ToArgb());
@@ -144,10 +130,10 @@ namespace Eagle.Tests
             Ui.Menu(form, "Drawing Mode", "Red White and Blue").PerformClick();
             Ui.Key(form, ' ');
             Draw(100, 100, 5);
-            Assert.Equal(0, Count(Picture(), Dark));
+            Assert.Equal(0, Ui.Count(Picture(), Dark));
             Ui.Menu(form, "Edit", "Clear").PerformClick();
             Assert.Empty(panel.DrawData);
-            Assert.True(Count(Picture(), Dark) > 50);
+            Assert.True(Ui.Count(Picture(), Dark) > 50);
         }
 
         static string PrintedFolder()
@@ -213,7 +199,7 @@ namespace Eagle.Tests
             string png = Path.Combine(Path.GetTempPath(), "eaglepaint-print");
             Run("pdftoppm", "-png -r 30 -singlefile \"" + pdf + "\" \"" + png + "\"");
             using (var page = new Bitmap(png + ".png"))
-                Assert.True(Count(page, c => c.R > 200 && c.G < 60 && c.B < 60) > 5);
+                Assert.True(Ui.Count(page, c => c.R > 200 && c.G < 60 && c.B < 60) > 5);
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -29,6 +30,23 @@ namespace Eagle.Tests
 
         public static void Move(Control control, int x, int y) { Raise(control, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, x, y, 0)); }
 
+        /// <summary>What the control shows, painted by its own paint handlers.</summary>
+        public static Bitmap Picture(Control control)
+        {
+            var bitmap = new Bitmap(control.Width, control.Height);
+            control.DrawToBitmap(bitmap, new Rectangle(0, 0, control.Width, control.Height));
+            return bitmap;
+        }
+
+        public static int Count(Bitmap bitmap, Func<Color, bool> match)
+        {
+            int n = 0;
+            for (int x = 0; x < bitmap.Width; x += 2)
+                for (int y = 0; y < bitmap.Height; y += 2)
+                    if (match(bitmap.GetPixel(x, y))) n++;
+            return n;
+        }
+
         public static MenuItem Menu(Form form, string top, string item)
         {
             MenuItem parent = form.Menu.MenuItems.Cast<MenuItem>().Single(m => m.Text == top);
@@ -57,7 +75,13 @@ namespace Eagle.Tests
             timer.Tick += (s, e) =>
             {
                 foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
-                    if (f.Modal && f.Visible && !seen.Contains(f)) { seen.Add(f); answer(f); }
+                    if (f.Modal && f.Visible && !seen.Contains(f))
+                    {
+                        // Answered from the dialog's own loop, so that a dialog it opens in turn is seen too.
+                        Form dialog = f;
+                        seen.Add(dialog);
+                        dialog.BeginInvoke((MethodInvoker)(() => answer(dialog)));
+                    }
             };
             timer.Start();
             try { action(); } finally { timer.Stop(); timer.Dispose(); }
