@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Ixmetro.JalbeLia.EagleEyesPaint;
 using Xunit;
@@ -206,7 +205,6 @@ namespace Eagle.Tests
         public void Print_Cancel_PrintsNothing_AndKeepsTheOldDedication()
         {
             form.Dedication = "Old words";
-            DateTime since = DateTime.Now.AddSeconds(-1);
             var dialogs = Ui.Dialogs(() => Ui.Menu(form, "File", "Print").PerformClick(), dialog =>
             {
                 Ui.All(dialog).OfType<TextBox>().Single().Text = "New words";
