@@ -50,6 +50,11 @@ namespace Eagle.Tests
             Assert.True(Ui.Count(Picture(), Dark) > 50);
             var icon = new Icon(typeof(MainForm).Assembly.GetManifestResourceStream("Ixmetro.JalbeLia.EagleEyesPaint.App.ico"));
             Assert.Equal(icon.ToBitmap().GetPixel(8, 8), form.Icon.ToBitmap().GetPixel(8, 8));
+
+            // Minimized, the form lays its docked panel out at zero size; restored, it paints again.
+            panel.Height = 0;
+            form.PerformLayout();
+            Assert.True(Ui.Count(Picture(), Dark) > 50);
         }
 
         [Fact]

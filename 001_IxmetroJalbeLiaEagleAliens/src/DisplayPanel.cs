@@ -152,7 +152,9 @@ namespace Ixmetro.JalbeLia.EagleAliens
 
 		public void LoadAlienFromFile(string filename)
 		{
-			_alien = new Alien(Image.FromFile(filename));
+			// Alien keeps its own copy, so the file's image is released at once.
+			using(Image image = Image.FromFile(filename))
+				_alien = new Alien(image);
 			resize_alien();
 		}
 		
@@ -161,6 +163,7 @@ namespace Ixmetro.JalbeLia.EagleAliens
 			Assembly Asm = Assembly.GetExecutingAssembly();
 			Stream stream2 = Asm.GetManifestResourceStream("Ixmetro.JalbeLia.EagleAliens.alien1.bmp");
 			_alien = new Alien(Image.FromStream(stream2));
+			stream2.Close();
 			resize_alien();
 		}
 		
@@ -180,6 +183,7 @@ namespace Ixmetro.JalbeLia.EagleAliens
 
 			Graphics g = Graphics.FromImage(curbitmap);
 			g.DrawImage(curbitmap,0,0);
+			g.Dispose();
 			// The custom cursor is built from the bitmap's icon handle.
 			IntPtr ico = curbitmap.GetHicon();
 			Cursor c = new Cursor(ico);
@@ -259,6 +263,7 @@ namespace Ixmetro.JalbeLia.EagleAliens
 			Bitmap _t_crosshairs = new Bitmap(_crosshairs);
 			_t_crosshairs.MakeTransparent(Color.Black);
 			e.Graphics.DrawImage(_t_crosshairs,_cursorposition.X-(_t_crosshairs.Size.Width/2),_cursorposition.Y-(_t_crosshairs.Size.Height/2));
+			_t_crosshairs.Dispose();
 		}
 
 		private void resize_alien()
@@ -268,6 +273,8 @@ namespace Ixmetro.JalbeLia.EagleAliens
 			// If the user loaded a different alien, the
 			// program uses the new one instead.
 			
+			if(_alienbuffer != null)
+				_alienbuffer.Dispose();
 			if(Difficulty == DIFFICULTY.EASY)
 			{	
 				// Alien always stores a 120x120 image, so the aspect ratio is 1 and the height
@@ -685,8 +692,9 @@ namespace Ixmetro.JalbeLia.EagleAliens
 				((Form1)this.Parent).UpdateTime(_time_left);
 			}
 
-			// A timeout uses up an alien without adding to the score.
-			if(_time_left == 0)
+			// A timeout uses up an alien without adding to the score. A late tick can skip past 0,
+			// so any value at or below 0 counts.
+			if(_time_left <= 0)
 			{
 				_headcount--;
 				((Form1)this.Parent).UpdateScore(_score,10-_headcount);
@@ -713,6 +721,8 @@ namespace Ixmetro.JalbeLia.EagleAliens
 			String strchrs = "Please Press The Spacebar\r\nTo Start The Game";
 
 			g.DrawString(strchrs,f,sb,Width/3-40,Height/3-30);
+			f.Dispose();
+			sb.Dispose();
 		}
 
 
@@ -764,6 +774,8 @@ namespace Ixmetro.JalbeLia.EagleAliens
 			}
 			strchrs = "Please Press The Spacebar To Play Again";
 			g.DrawString(strchrs,f,sb,Width/3-40,3*Height/4-20);
+			f.Dispose();
+			sb.Dispose();
 		}
 
 		private void DisplayPanel_Resize(object sender, EventArgs e)
@@ -771,6 +783,7 @@ namespace Ixmetro.JalbeLia.EagleAliens
 			// A zero-sized Bitmap throws, so the buffer is rebuilt only for a non-empty panel.
 			if(this.Width!=0 && this.Height!=0)
 			{
+				_back_buffer.Dispose();
 				_back_buffer = new Bitmap(this.Width,this.Height);
 			}
 			this.Refresh();

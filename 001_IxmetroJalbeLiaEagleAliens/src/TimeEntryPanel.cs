@@ -87,10 +87,12 @@ namespace Ixmetro.JalbeLia.EagleAliens
 			try
 			{
 				String s = _t1.Text;
-				// Int32.Parse accepts a sign and surrounding whitespace, so zero and negative
-				// values get through. Empty text, non-digits and values outside the Int32 range
+				// Empty text, non-digits, values outside the Int32 range and values below 1
 				// throw, which leaves _time as it was and keeps the form open.
-				_time = Int32.Parse(s);
+				int time = Int32.Parse(s);
+				if(time < 1)
+					throw new FormatException();
+				_time = time;
 				// The panel must sit directly on a Form, and this is reached only after a
 				// successful parse.
 				Form f = (Form) this.Parent;

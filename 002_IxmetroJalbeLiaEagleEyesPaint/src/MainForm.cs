@@ -96,6 +96,8 @@ namespace Ixmetro.JalbeLia.EagleEyesPaint
             drawing_panel.Dock = DockStyle.Fill;
             drawing_panel.BorderStyle = BorderStyle.FixedSingle;
             this.Controls.Add(drawing_panel);
+            // Docked last, so that it fills the space the status bar leaves.
+            drawing_panel.BringToFront();
 
             // Runs after InitializeComponent, so the embedded icon replaces the designer icon
             // whenever the resource is found.
@@ -459,6 +461,8 @@ namespace Ixmetro.JalbeLia.EagleEyesPaint
         {
             PrintDedicationForm pdform = new PrintDedicationForm(this);
             pdform.ShowDialog();
+            // Canceled and Dedication are plain fields, still readable once the form is disposed.
+            pdform.Dispose();
 
             // On cancel the earlier dedication is kept, and no print dialog is shown.
             if (pdform.Canceled == false)
@@ -478,6 +482,7 @@ namespace Ixmetro.JalbeLia.EagleEyesPaint
             {
                 _printdoc.Print();
             }
+            printdialog.Dispose();
         }
 
         private void _printdoc_PrintPage(object sender, PrintPageEventArgs ev)
@@ -551,6 +556,8 @@ namespace Ixmetro.JalbeLia.EagleEyesPaint
 
             //restore old data
             drawing_panel.DrawData = old_data;
+            font.Dispose();
+            fontbrush.Dispose();
         }
 
         /// <summary>
@@ -618,7 +625,7 @@ namespace Ixmetro.JalbeLia.EagleEyesPaint
 
         private void menuItem5_Click(object sender, System.EventArgs e)
         {
-            // Any failure to open the manual is ignored and no message is shown.
+            // When neither way opens the manual, a message says so.
             try
             {
                 // The relative path is resolved against the working directory and opened with the
@@ -629,7 +636,7 @@ namespace Ixmetro.JalbeLia.EagleEyesPaint
             {
                 // Mono cannot open a document itself; xdg-open hands it to the desktop's PDF program.
                 try { System.Diagnostics.Process.Start("xdg-open", "EaglePaintManual.pdf"); }
-                catch { }
+                catch { MessageBox.Show("Could not open EaglePaintManual.pdf."); }
             }
         }
 

@@ -299,6 +299,7 @@ public class PaintPanel : Panel {
         }
 
         DrawShapes(dbG);
+        dbG.Dispose();
 
         g.DrawImage(localBitmap,0,0);
     }
@@ -316,6 +317,8 @@ public class PaintPanel : Panel {
         string directions = "Please Press The Spacebar\r\nTo Start Drawing";
 
         g.DrawString(directions, sysFont, sBrush, (this.Width/3)-40, (this.Height/3)-30);
+        sysFont.Dispose();
+        sBrush.Dispose();
     }
 
     public void DrawShapes(Graphics g) {
@@ -459,10 +462,11 @@ public class PaintPanel : Panel {
     private void PaintPanel_Resize(object sender, System.EventArgs e) {
         // set the bitmap size
         // (a) free our bitmap
-        // (b) create a new bitmap of the correct client size
+        // (b) create a new bitmap of the correct client size, at least 1x1, since a zero-sized
+        //     Bitmap throws and a minimized form lays the panel out at zero size
         localBitmap.Dispose();
         localBitmap = null;
-        localBitmap = new Bitmap(this.ClientRectangle.Width, this.ClientRectangle.Height);
+        localBitmap = new Bitmap(Math.Max(1, this.ClientRectangle.Width), Math.Max(1, this.ClientRectangle.Height));
 
     }
    }
