@@ -94,7 +94,7 @@ namespace Ixmetro.JalbeLia.EagleAliens
 					throw new FormatException();
 				_time = time;
 				// The panel must sit directly on a Form, and this is reached only after a
-				// successful parse.
+				// valid time is read.
 				Form f = (Form) this.Parent;
 				f.Close();
 			}
