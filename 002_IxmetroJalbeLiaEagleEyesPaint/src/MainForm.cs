@@ -29,7 +29,7 @@ namespace Ixmetro.JalbeLia.EagleEyesPaint
 		private System.Windows.Forms.MenuItem square_menu;
 		private System.Windows.Forms.MenuItem circle_menu;
 		private System.Windows.Forms.MenuItem stars_menu;
-		private System.Windows.Forms.MenuItem menuItem4;
+		private System.Windows.Forms.MenuItem separator_menu;
 		private System.Windows.Forms.MenuItem randomcolors_menu;
 		private System.Windows.Forms.MenuItem redwhiteblue_menu;
 		private System.Windows.Forms.MenuItem white_menu;
@@ -49,10 +49,10 @@ namespace Ixmetro.JalbeLia.EagleEyesPaint
         public static int CX_SCREEN = 0;
         public static int CY_SCREEN = 1;
 
-        private System.Windows.Forms.MenuItem menuItem1;
-        private System.Windows.Forms.MenuItem menuItem2;
-        private System.Windows.Forms.MenuItem menuItem3;
-        private System.Windows.Forms.MenuItem menuItem5;
+        private System.Windows.Forms.MenuItem printpreview_menu;
+        private System.Windows.Forms.MenuItem help_menu;
+        private System.Windows.Forms.MenuItem about_menu;
+        private System.Windows.Forms.MenuItem manual_menu;
         #endregion Private Variables
 
         #region Public Properties
@@ -158,7 +158,7 @@ namespace Ixmetro.JalbeLia.EagleEyesPaint
 			this.mainMenu1 = new System.Windows.Forms.MainMenu(this.components);
 			this.filemenu = new System.Windows.Forms.MenuItem();
 			this.print_menu = new System.Windows.Forms.MenuItem();
-			this.menuItem1 = new System.Windows.Forms.MenuItem();
+			this.printpreview_menu = new System.Windows.Forms.MenuItem();
 			this.quit_menu = new System.Windows.Forms.MenuItem();
 			this.edit_menu = new System.Windows.Forms.MenuItem();
 			this.clear_menu = new System.Windows.Forms.MenuItem();
@@ -166,17 +166,17 @@ namespace Ixmetro.JalbeLia.EagleEyesPaint
 			this.square_menu = new System.Windows.Forms.MenuItem();
 			this.circle_menu = new System.Windows.Forms.MenuItem();
 			this.stars_menu = new System.Windows.Forms.MenuItem();
-			this.menuItem4 = new System.Windows.Forms.MenuItem();
+			this.separator_menu = new System.Windows.Forms.MenuItem();
 			this.randomcolors_menu = new System.Windows.Forms.MenuItem();
 			this.redwhiteblue_menu = new System.Windows.Forms.MenuItem();
 			this.randomfreaky_menu = new System.Windows.Forms.MenuItem();
 			this.backgroundcolor_menu = new System.Windows.Forms.MenuItem();
 			this.white_menu = new System.Windows.Forms.MenuItem();
 			this.black_menu = new System.Windows.Forms.MenuItem();
-			this.menuItem2 = new System.Windows.Forms.MenuItem();
-			this.menuItem3 = new System.Windows.Forms.MenuItem();
+			this.help_menu = new System.Windows.Forms.MenuItem();
+			this.about_menu = new System.Windows.Forms.MenuItem();
 			this.statusbar1 = new System.Windows.Forms.StatusBar();
-			this.menuItem5 = new System.Windows.Forms.MenuItem();
+			this.manual_menu = new System.Windows.Forms.MenuItem();
 			this.SuspendLayout();
 			// 
 			// mainMenu1
@@ -186,14 +186,14 @@ namespace Ixmetro.JalbeLia.EagleEyesPaint
 																					  this.edit_menu,
 																					  this.drawingmode_menu,
 																					  this.backgroundcolor_menu,
-																					  this.menuItem2});
+																					  this.help_menu});
 			// 
 			// filemenu
 			// 
 			this.filemenu.Index = 0;
 			this.filemenu.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																					 this.print_menu,
-																					 this.menuItem1,
+																					 this.printpreview_menu,
 																					 this.quit_menu});
 			this.filemenu.Text = "File";
 			// 
@@ -203,13 +203,13 @@ namespace Ixmetro.JalbeLia.EagleEyesPaint
 			this.print_menu.Text = "Print";
 			this.print_menu.Click += new System.EventHandler(this.print_menu_Click);
 			// 
-			// menuItem1
+			// printpreview_menu
 			// 
-			this.menuItem1.Enabled = false;
-			this.menuItem1.Index = 1;
-			this.menuItem1.Text = "Print Preview";
-			this.menuItem1.Visible = false;
-			this.menuItem1.Click += new System.EventHandler(this.menuItem1_Click);
+			this.printpreview_menu.Enabled = false;
+			this.printpreview_menu.Index = 1;
+			this.printpreview_menu.Text = "Print Preview";
+			this.printpreview_menu.Visible = false;
+			this.printpreview_menu.Click += new System.EventHandler(this.printpreview_menu_Click);
 			// 
 			// quit_menu
 			// 
@@ -237,7 +237,7 @@ namespace Ixmetro.JalbeLia.EagleEyesPaint
 																							 this.square_menu,
 																							 this.circle_menu,
 																							 this.stars_menu,
-																							 this.menuItem4,
+																							 this.separator_menu,
 																							 this.randomcolors_menu,
 																							 this.redwhiteblue_menu,
 																							 this.randomfreaky_menu});
@@ -265,10 +265,10 @@ namespace Ixmetro.JalbeLia.EagleEyesPaint
 			this.stars_menu.Text = "Stars";
 			this.stars_menu.Click += new System.EventHandler(this.stars_menu_Click);
 			// 
-			// menuItem4
+			// separator_menu
 			// 
-			this.menuItem4.Index = 3;
-			this.menuItem4.Text = "-";
+			this.separator_menu.Index = 3;
+			this.separator_menu.Text = "-";
 			// 
 			// randomcolors_menu
 			// 
@@ -316,19 +316,19 @@ namespace Ixmetro.JalbeLia.EagleEyesPaint
 			this.black_menu.Text = "Black";
 			this.black_menu.Click += new System.EventHandler(this.black_menu_Click);
 			// 
-			// menuItem2
+			// help_menu
 			// 
-			this.menuItem2.Index = 4;
-			this.menuItem2.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
-																					  this.menuItem5,
-																					  this.menuItem3});
-			this.menuItem2.Text = "Help";
+			this.help_menu.Index = 4;
+			this.help_menu.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+																					  this.manual_menu,
+																					  this.about_menu});
+			this.help_menu.Text = "Help";
 			// 
-			// menuItem3
+			// about_menu
 			// 
-			this.menuItem3.Index = 1;
-			this.menuItem3.Text = "About EaglePaint";
-			this.menuItem3.Click += new System.EventHandler(this.menuItem3_Click);
+			this.about_menu.Index = 1;
+			this.about_menu.Text = "About EaglePaint";
+			this.about_menu.Click += new System.EventHandler(this.about_menu_Click);
 			// 
 			// statusbar1
 			// 
@@ -338,11 +338,11 @@ namespace Ixmetro.JalbeLia.EagleEyesPaint
 			this.statusbar1.TabIndex = 0;
 			this.statusbar1.Text = "Hit Spacebar To Start Drawing";
 			// 
-			// menuItem5
+			// manual_menu
 			// 
-			this.menuItem5.Index = 0;
-			this.menuItem5.Text = "Manual";
-			this.menuItem5.Click += new System.EventHandler(this.menuItem5_Click);
+			this.manual_menu.Index = 0;
+			this.manual_menu.Text = "Manual";
+			this.manual_menu.Click += new System.EventHandler(this.manual_menu_Click);
 			// 
 			// MainForm
 			// 
@@ -610,20 +610,20 @@ namespace Ixmetro.JalbeLia.EagleEyesPaint
             drawing_panel.ClearPoints();
         }
 
-        private void menuItem1_Click(object sender, System.EventArgs e)
+        private void printpreview_menu_Click(object sender, System.EventArgs e)
         {
             PrintPreviewDialog printpreviewdialog = new PrintPreviewDialog();
             printpreviewdialog.Document = _printdoc;
             printpreviewdialog.ShowDialog();
         }
 
-        private void menuItem3_Click(object sender, System.EventArgs e)
+        private void about_menu_Click(object sender, System.EventArgs e)
         {
             AboutBox aboutbox = new AboutBox(this.Icon);
             aboutbox.ShowDialog();
         }
 
-        private void menuItem5_Click(object sender, System.EventArgs e)
+        private void manual_menu_Click(object sender, System.EventArgs e)
         {
             // When neither way opens the manual, a message says so.
             try
