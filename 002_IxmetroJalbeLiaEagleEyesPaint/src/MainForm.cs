@@ -539,7 +539,7 @@ namespace Ixmetro.JalbeLia.EagleEyesPaint
 
             //dedication
             double y_offset = printable_height_factor * printable_height + 2 * y_padding;
-            double x_offset = 7 * (48 - get_dedication_xoffset());
+            double x_offset = 7 * (48 - get_longest_dedication_line_length());
             // Lines are split on '\n' alone, one 50-unit step per piece.
             string[] dedication_array = _dedication.Split(new char[] { '\n' });
             int seperator = 0;
@@ -564,11 +564,9 @@ namespace Ixmetro.JalbeLia.EagleEyesPaint
         /// Returns the character count of the longest dedication line, or 0 when the dedication is
         /// empty.
         /// </summary>
-        private double get_dedication_xoffset()
+        private double get_longest_dedication_line_length()
         {
-            double max = 0;
-            
-            ArrayList checkfive = new ArrayList();
+            ArrayList lines = new ArrayList();
             if (Dedication != "")
             {
                 string str = Dedication;
@@ -578,12 +576,12 @@ namespace Ixmetro.JalbeLia.EagleEyesPaint
                     int index = str.IndexOf("\n");
                     if (index == -1)
                     {
-                        checkfive.Add(str);
+                        lines.Add(str);
                         str = "";
                     }
                     else
                     {
-                        checkfive.Add(str.Substring(0, index));
+                        lines.Add(str.Substring(0, index));
                         // Removes the line together with its '\n', so the loop ends once nothing
                         // is left.
                         str = str.Remove(0, index + 1);
@@ -594,15 +592,13 @@ namespace Ixmetro.JalbeLia.EagleEyesPaint
             }
 
             int max_len = 0;
-            foreach (string item in checkfive)
+            foreach (string item in lines)
             {
                 int len = item.Length;
                 if (len > max_len) max_len = len;
             }
 
-            max = max_len;
-
-            return max;
+            return max_len;
         }
 
         private void clear_menu_Click(object sender, System.EventArgs e)
