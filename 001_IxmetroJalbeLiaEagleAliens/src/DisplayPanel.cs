@@ -86,7 +86,7 @@ namespace Ixmetro.JalbeLia.EagleAliens
 		private Bitmap _alienbuffer;
 		private PictureBox _pbox = new PictureBox();
 		private Point _target_position = new Point();
-		private DateTime _T1;
+		private DateTime _last_hit_time;
 		private Bitmap _back_buffer;
 		public DisplayPanel()
 		{
@@ -125,7 +125,7 @@ namespace Ixmetro.JalbeLia.EagleAliens
 			this.Paint+=new PaintEventHandler(this.DisplayPanel_Paint);
 			this.MouseMove+=new MouseEventHandler(this.DisplayPanel_MouseMove);
 
-			_T1 = DateTime.Now-TimeSpan.FromSeconds(2);
+			_last_hit_time = DateTime.Now-TimeSpan.FromSeconds(2);
 			Difficulty = DIFFICULTY.EASY;
 
 			this.Resize+=new EventHandler(this.DisplayPanel_Resize);
@@ -316,8 +316,7 @@ namespace Ixmetro.JalbeLia.EagleAliens
 			{
 				// Each accessor holds the mutex only for the single read or write.
 				_mutex.WaitOne();
-				TimeSpan T = DateTime.Now-_birthtime;
-				double age = T.TotalSeconds;
+				double age = (DateTime.Now-_birthtime).TotalSeconds;
 				_mutex.ReleaseMutex(); 
 				return age;
 			}
@@ -474,8 +473,7 @@ namespace Ixmetro.JalbeLia.EagleAliens
 
 		private bool inside(double x1,double y1, double x2, double y2)
 		{
-			bool the_value = ((x2 > x1)&&(x2<(x1+_alienbuffer.Width))&&(y2>y1)&&(y2<(y1+_alienbuffer.Height)));
-			return the_value;
+			return ((x2 > x1)&&(x2<(x1+_alienbuffer.Width))&&(y2>y1)&&(y2<(y1+_alienbuffer.Height)));
 		}
 
 		private void check_alien()
@@ -494,7 +492,7 @@ namespace Ixmetro.JalbeLia.EagleAliens
 				_explode = true;
 				if(_soundenabled)
 					PlaySound("Explosion.wav", IntPtr.Zero, SoundFlags.SND_FILENAME | SoundFlags.SND_ASYNC);
-				_T1 = DateTime.Now;
+				_last_hit_time = DateTime.Now;
 				// The kill time is the alien's age in seconds at the moment it was hit.
 				_killtimes.Add(_alien.Age());
 				this.Refresh();
@@ -510,12 +508,10 @@ namespace Ixmetro.JalbeLia.EagleAliens
 			// than the alien itself, so that the background
 			// around its previous position is redrawn too.
 
-			Point Position = new Point();
 			switch(Difficulty)
 			{
 				case DIFFICULTY.EASY:
-					Position = _alien.Position;
-					Rectangle R = new Rectangle(Position.X-15,_alien.Position.Y-15,_alienbuffer.Width+30,_alienbuffer.Height+30);
+					Rectangle R = new Rectangle(_alien.Position.X-15,_alien.Position.Y-15,_alienbuffer.Width+30,_alienbuffer.Height+30);
 					Invalidate(R);
 					break;
 				case DIFFICULTY.MEDIUM:
@@ -530,17 +526,13 @@ namespace Ixmetro.JalbeLia.EagleAliens
 
 		private void move_alien_medium()
 		{
-			double dx = 0;
-			double dy = 0;
-			double its_memory = 0;
-
-			dy = dx = 200;
-			its_memory = 0.999;
+			double dx = 200;
+			double dy = 200;
+			double its_memory = 0.999;
 
 
 
-			Point position = new Point();
-			position = _alien.Position;
+			Point position = _alien.Position;
 
 			double distance_from_goal;
 			distance_from_goal = Math.Sqrt(Math.Pow(_alien.Position.X-_target_position.X,2)+Math.Pow(_alien.Position.Y-_target_position.Y,2));
@@ -566,8 +558,8 @@ namespace Ixmetro.JalbeLia.EagleAliens
 			// Each tick moves 0.1% of the way toward the target, and the int cast truncates the
 			// result. From x 100 with a target at 1100 the step is 99.9 + 1.1 = 101, one pixel, so
 			// the target drifting far away is what makes the alien move.
-			new_x_position = (int)((double)position.X*its_memory+_target_position.X*(1-its_memory));
-			new_y_position = (int)((double)position.Y*its_memory+_target_position.Y*(1-its_memory));
+			new_x_position = (int)(position.X*its_memory+_target_position.X*(1-its_memory));
+			new_y_position = (int)(position.Y*its_memory+_target_position.Y*(1-its_memory));
 
 
 			// Clamps keep the whole alien inside the panel and below the 56 px top strip.
@@ -594,17 +586,13 @@ namespace Ixmetro.JalbeLia.EagleAliens
 		private void move_alien_hard()
 		{
 		
-			double dx = 0;
-			double dy = 0;
-			double its_memory = 0;
-
-			dy = dx = 200;
-			its_memory = 0.999;
+			double dx = 200;
+			double dy = 200;
+			double its_memory = 0.999;
 
 
 
-			Point position = new Point();
-			position = _alien.Position;
+			Point position = _alien.Position;
 
 			double distance_from_goal;
 			distance_from_goal = Math.Sqrt(Math.Pow(_alien.Position.X-_target_position.X,2)+Math.Pow(_alien.Position.Y-_target_position.Y,2));
@@ -624,8 +612,8 @@ namespace Ixmetro.JalbeLia.EagleAliens
 			int new_x_position;
 			int new_y_position;
 
-			new_x_position = (int)((double)position.X*its_memory+_target_position.X*(1-its_memory));
-			new_y_position = (int)((double)position.Y*its_memory+_target_position.Y*(1-its_memory));
+			new_x_position = (int)(position.X*its_memory+_target_position.X*(1-its_memory));
+			new_y_position = (int)(position.Y*its_memory+_target_position.Y*(1-its_memory));
 
 
 			// On hard an extra jitter in [-5, 5) is added, which the int cast truncates to -4..4
