@@ -11,7 +11,7 @@ namespace Ixmetro.JalbeLia.EagleAliens
 	/// </summary>
 	public class TimeEntryPanel : System.Windows.Forms.Panel
 	{
-		private System.Windows.Forms.TextBox _t1;
+		private System.Windows.Forms.TextBox _time_text;
 		private int _time;
 
 		/// <summary>
@@ -49,11 +49,11 @@ namespace Ixmetro.JalbeLia.EagleAliens
 			l.Size = new Size(160,20);
 			this.Controls.Add(l);
 
-			_t1 = new TextBox();
-			_t1.Text = "";
-			_t1.Size = new Size(100,20);
-			_t1.Location = new Point(30,40);
-			this.Controls.Add(_t1);
+			_time_text = new TextBox();
+			_time_text.Text = "";
+			_time_text.Size = new Size(100,20);
+			_time_text.Location = new Point(30,40);
+			this.Controls.Add(_time_text);
 
 			Button ok = new Button();
 			ok.Text = "OK";
@@ -86,10 +86,9 @@ namespace Ixmetro.JalbeLia.EagleAliens
 		{
 			try
 			{
-				String s = _t1.Text;
 				// Empty text, non-digits, values outside the Int32 range and values below 1
 				// throw, which leaves _time as it was and keeps the form open.
-				int time = Int32.Parse(s);
+				int time = Int32.Parse(_time_text.Text);
 				if(time < 1)
 					throw new FormatException();
 				_time = time;
